@@ -42,7 +42,7 @@ namespace WinViCo
             Process proc = new Process();
 
             proc.StartInfo.FileName = file;
-            // Form1 joins paths with "\"; where that is no folder separator, "/" takes its place.
+            // Form1 joins paths with "\"; where the folder separator is "/", the arguments get that.
             proc.StartInfo.Arguments = arg.Replace('\\', Path.DirectorySeparatorChar);
             proc.StartInfo.WorkingDirectory = dir;
             proc.StartInfo.UseShellExecute = false;

@@ -283,6 +283,10 @@ public class Form1Tests : IDisposable
         ListViewItem file = Get<ListView>(debug, "lvFiles").Items[0];
         Assert.Equal(Path.Combine(dir, "a_.mpg"), file.Text);
         Assert.Equal(Get<string>(form, "arg"), file.SubItems[1].Text);
+        debug.Close();   // its close box only hides it, so the toggle can show it again
+        Assert.False(debug.Visible);
+        Click("DEBUG");
+        Assert.True(debug.Visible);
         toggle.Pushed = false;
         Click("DEBUG");
         Assert.False(debug.Visible);
