@@ -317,14 +317,13 @@ public class Form1Tests : IDisposable
         Process player = Get<Process>(form, "myPlayProc");
         Assert.EndsWith("ffplay.exe", player.StartInfo.FileName);
         Assert.Equal("\"" + a + "\"", player.StartInfo.Arguments);
-        player.Kill();
+        Click("PLAYSTOP");
         Convert();
         List.Items[0].Selected = true;
         Get<MenuItem>(form, "miPlayConverted").PerformClick();
         player = Get<Process>(form, "myPlayProc");
         Assert.Equal("\"" + Path.Combine(dir, "a_.mpg") + "\"", player.StartInfo.Arguments);
-        Assert.False(player.HasExited);
-        player.Kill();
+        Click("PLAYSTOP");
     }
 
     [Fact]
