@@ -95,6 +95,7 @@ namespace WinViCo
 
         private Process myCmdProcess;
         private Process myPlayProc;
+        private Process myExplorerProc;
 
         private System.Timers.Timer ProcTimer;
         private Button buRepeat;
@@ -727,22 +728,22 @@ namespace WinViCo
 
         private void StartExplorer(FileInfo fi)
         {
-            myCmdProcess = new Process();
+            myExplorerProc = new Process();
 
-            myCmdProcess.StartInfo.FileName = "explorer.exe";
-            myCmdProcess.StartInfo.Arguments = fi.DirectoryName;
+            myExplorerProc.StartInfo.FileName = "explorer.exe";
+            myExplorerProc.StartInfo.Arguments = fi.DirectoryName;
 
-            myCmdProcess.Start();
+            myExplorerProc.Start();
         }
 
         private void StartExplorer(DirectoryInfo di)
         {
-            myCmdProcess = new Process();
+            myExplorerProc = new Process();
 
-            myCmdProcess.StartInfo.FileName = "explorer.exe";
-            myCmdProcess.StartInfo.Arguments = di.FullName;
+            myExplorerProc.StartInfo.FileName = "explorer.exe";
+            myExplorerProc.StartInfo.Arguments = di.FullName;
 
-            myCmdProcess.Start();
+            myExplorerProc.Start();
 
         }
 
@@ -752,6 +753,8 @@ namespace WinViCo
             toolBarButtonStart.Enabled = enabled;
             toolBarButtonClearList.Enabled = enabled;
             toolBarButtonSetup.Enabled = enabled;
+            cbSource.Enabled = enabled;
+            cbTarget.Enabled = enabled;
         }
 
         private void WriteStatus(String txt)
@@ -795,6 +798,7 @@ namespace WinViCo
 
             // A 100 ms polling interval. It stays stopped until a conversion process is started.
             ProcTimer = new System.Timers.Timer(100);
+            ProcTimer.SynchronizingObject = this; // ticks run on the window's thread
 
             ProcTimer.Stop(); // timer is not running
             ProcTimer.Elapsed += new System.Timers.ElapsedEventHandler(ProcTimer_Elapsed);
@@ -802,15 +806,15 @@ namespace WinViCo
         }
 
         /// <summary>
-        /// Fires every 100 ms while a conversion runs. A negative exit code aborts the whole batch.
-        /// Any other exit code stops polling and moves the state machine to the next file.
+        /// Fires every 100 ms while a conversion runs. A nonzero exit code aborts the whole batch.
+        /// Exit code 0 stops polling and moves the state machine to the next file.
         /// Start_Proc_FFMPEG restarts the timer.
         /// </summary>
         private void ProcTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             if (bIsConversionProcessReady2() == true)
             {
-                if (myCmdProcess.ExitCode < 0)
+                if (myCmdProcess.ExitCode != 0)
                 {
                     ProcTimer.Stop();
                     AddLog("Exitcode: " + myCmdProcess.ExitCode.ToString());
@@ -994,7 +998,7 @@ namespace WinViCo
 
             Tick = 0;
 
-            // Re-enables the buttons that StartSdl disabled, so the list and settings cannot
+            // Re-enables the controls that StartSdl disabled, so the list and settings cannot
             // change mid-batch.
             SetControls(true);
 
@@ -1028,9 +1032,9 @@ namespace WinViCo
 
             FileInfo fi = new FileInfo(file);
 
-            // Keeps the dot and replaces only the extension characters. For example, "C:\v\a.avi"
-            // with ext "mpg" drops 3 characters and gives "C:\v\a.mpg".
-            destfile = file.Substring(0, fi.FullName.Length - (fi.Extension.Length - 1)) + ext;
+            // Replaces the extension, or adds one where the name has none. For example, "C:\v\a.avi"
+            // with ext "mpg" gives "C:\v\a.mpg", and "C:\v\a" gives "C:\v\a.mpg".
+            destfile = file.Substring(0, file.Length - fi.Extension.Length) + "." + ext;
 
             return destfile;
 
@@ -1047,7 +1051,7 @@ namespace WinViCo
 
             // Inserts the suffix in front of the extension. For example, "a.mpg" with "_" becomes
             // "a_.mpg".
-            destfile = file.Substring(0, fi.FullName.Length - fi.Extension.Length);
+            destfile = file.Substring(0, file.Length - fi.Extension.Length);
 
             return destfile += append + fi.Extension;
 

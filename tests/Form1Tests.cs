@@ -106,9 +106,11 @@ public class Form1Tests : IDisposable
 
     void Convert()
     {
-        Answer("Ready ", f => f.Close());
+        bool onFormThread = false;
+        Answer("Ready ", f => { onFormThread = !form.InvokeRequired; f.Close(); });
         Click("START");
         WaitFor(() => Answered("Ready "));
+        Assert.True(onFormThread);   // the batch runs on the window's thread, not the timer's
     }
 
     [Fact]
@@ -166,7 +168,9 @@ public class Form1Tests : IDisposable
     [Fact]
     public void ConvertsBatchBesideSources()
     {
-        AddFiles(Video("a.mpg"), Video("b c.mpg"));
+        string d = Path.Combine(dir, "d");
+        File.Move(Video("d.mpg"), d);
+        AddFiles(d, Video("a.mpg"), Video("b c.mpg"));
         Convert();
         foreach (ListViewItem item in List.Items)
         {
@@ -175,8 +179,9 @@ public class Form1Tests : IDisposable
             Assert.Equal(new FileInfo(Path.Combine(dir, item.SubItems[6].Text)).Length.ToString(), item.SubItems[5].Text);
         }
         // MPEG2 keeps the .mpg extension, so "_" keeps the sources from being overwritten
-        Assert.Equal("a_.mpg", List.Items[0].SubItems[6].Text);
-        Assert.Equal("b c_.mpg", List.Items[1].SubItems[6].Text);
+        Assert.Equal("d.mpg", List.Items[0].SubItems[6].Text);   // a source without extension gets one
+        Assert.Equal("a_.mpg", List.Items[1].SubItems[6].Text);
+        Assert.Equal("b c_.mpg", List.Items[2].SubItems[6].Text);
         Assert.Contains("\"" + Path.Combine(dir, "b c.mpg") + "\"", File.ReadAllText(Path.Combine(Application.StartupPath, "lastcmd.bat")));
     }
 
@@ -189,6 +194,10 @@ public class Form1Tests : IDisposable
         List.Items.Add(new ListViewItem(new[] { "1", "slow.mpg", dir, "0", "" })).Tag = pipe;
         Click("START");
         Process encoder = Get<Process>(form, "myCmdProcess");
+        Assert.False(Get<ComboBox>(form, "cbSource").Enabled || Get<ComboBox>(form, "cbTarget").Enabled);
+        List.Items[0].Selected = true;
+        Get<MenuItem>(form, "menuItem7").PerformClick();   // the explorer leaves the encoder alone
+        Assert.Same(encoder, Get<Process>(form, "myCmdProcess"));
         Answer("abort ", f => f.Close());
         Click("STOP");
         Assert.True(encoder.HasExited);
@@ -202,7 +211,9 @@ public class Form1Tests : IDisposable
     {
         Click("START");
         Assert.Null(Get<Process>(form, "myCmdProcess"));
-        AddFiles(Video("a.mpg"));
+        string bad = Path.Combine(dir, "bad.mpg");
+        File.WriteAllText(bad, "no video");
+        AddFiles(Video("a.mpg"), bad);
         string ffmpeg = Path.Combine(Application.StartupPath, "ffmpeg", "ffmpeg.exe");
         File.Move(ffmpeg, ffmpeg + ".off");
         try
@@ -216,6 +227,11 @@ public class Form1Tests : IDisposable
         }
         Assert.True(Answered("Error - Executable Missing"));
         Assert.Null(Get<Process>(form, "myCmdProcess"));
+        // an encoder that fails ends the batch with an error instead of stalling it
+        Answer("Eror", f => f.Close());
+        Click("START");
+        WaitFor(() => Answered("Eror"));
+        Assert.True(Get<ToolBarButton>(form, "toolBarButtonStart").Enabled);
     }
 
     [Fact]
@@ -242,7 +258,7 @@ public class Form1Tests : IDisposable
         Assert.Contains("\" -s 320x240 \"", File.ReadAllText(Path.Combine(Application.StartupPath, "lastcmd.bat")));
         List.Items[0].Selected = true;
         Get<MenuItem>(form, "menuItem8").PerformClick();
-        Assert.Equal(outDir, Get<Process>(form, "myCmdProcess").StartInfo.Arguments);
+        Assert.Equal(outDir, Get<Process>(form, "myExplorerProc").StartInfo.Arguments);
     }
 
     [Fact]
@@ -251,11 +267,11 @@ public class Form1Tests : IDisposable
         AddFiles(Video("a.mpg"));
         List.Items[0].Selected = true;
         Get<MenuItem>(form, "menuItem7").PerformClick();
-        Assert.Equal("explorer.exe", Get<Process>(form, "myCmdProcess").StartInfo.FileName);
-        Assert.Equal(dir, Get<Process>(form, "myCmdProcess").StartInfo.Arguments);
+        Assert.Equal("explorer.exe", Get<Process>(form, "myExplorerProc").StartInfo.FileName);
+        Assert.Equal(dir, Get<Process>(form, "myExplorerProc").StartInfo.Arguments);
         // with same-folder output, the output folder is the source's
         Get<MenuItem>(form, "menuItem8").PerformClick();
-        Assert.Equal(dir, Get<Process>(form, "myCmdProcess").StartInfo.Arguments);
+        Assert.Equal(dir, Get<Process>(form, "myExplorerProc").StartInfo.Arguments);
     }
 
     [Fact]
