@@ -771,8 +771,7 @@ namespace WinViCo
         {
             // Only the Hours, Minutes and Seconds components are used, without padding. 1 h 5 min
             // 3 s prints as "1:5:3", and whole days are dropped.
-            Object act_time_object = (Object)(DateTime.Now - StartConversionTime);
-            TimeSpan act_time_span = (TimeSpan)act_time_object;
+            TimeSpan act_time_span = DateTime.Now - StartConversionTime;
             string act = act_time_span.Hours.ToString() + ":" +
                          act_time_span.Minutes.ToString() + ":" +
                          act_time_span.Seconds.ToString();
@@ -781,8 +780,7 @@ namespace WinViCo
 
         private String GetSessionTime()
         {
-            Object session_time_object = (Object)(DateTime.Now - StartSessionTime);
-            TimeSpan session_time_span = (TimeSpan)session_time_object;
+            TimeSpan session_time_span = DateTime.Now - StartSessionTime;
             string session = session_time_span.Hours.ToString() + ":" +
                              session_time_span.Minutes.ToString() + ":" +
                              session_time_span.Seconds.ToString();
@@ -911,7 +909,7 @@ namespace WinViCo
                     ListViewItem item = new ListViewItem(Convert.ToString(lvFiles.Items.Count + 1));
                     // Tag holds the full source path. Every later step reads the file from here,
                     // not from the displayed columns.
-                    item.Tag = (object)str;
+                    item.Tag = str;
                     item.SubItems.Add(fi.Name);
                     item.SubItems.Add(fi.DirectoryName);
                     item.SubItems.Add((fi.Length).ToString());
@@ -936,7 +934,7 @@ namespace WinViCo
             }
             catch (Exception exp)
             {
-                MessageBox.Show("Can't delete  " + @file, "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                MessageBox.Show("Can't delete  " + file, "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
         }
 
@@ -950,7 +948,7 @@ namespace WinViCo
 
             if (File.Exists(dir + FFMPEG) == false)
             {
-                MessageBox.Show("Can't find  " + @FFMPEG, "Error - Executable Missing", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                MessageBox.Show("Can't find  " + FFMPEG, "Error - Executable Missing", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 return;
 
             }
@@ -1053,7 +1051,7 @@ namespace WinViCo
             // "a_.mpg".
             destfile = file.Substring(0, file.Length - fi.Extension.Length);
 
-            return destfile += append + fi.Extension;
+            return destfile + append + fi.Extension;
 
         }
 
