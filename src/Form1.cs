@@ -501,7 +501,7 @@ namespace WinViCo
             this.buOpenDosBox.Size = new System.Drawing.Size(136, 23);
             this.buOpenDosBox.TabIndex = 14;
             this.buOpenDosBox.Text = "Open DOS Box";
-            this.buOpenDosBox.Click += new System.EventHandler(this.button1_Click_1);
+            this.buOpenDosBox.Click += new System.EventHandler(this.buOpenDosBox_Click);
             // 
             // buRepeat
             // 
@@ -510,7 +510,7 @@ namespace WinViCo
             this.buRepeat.Size = new System.Drawing.Size(136, 23);
             this.buRepeat.TabIndex = 13;
             this.buRepeat.Text = "Repeat in DOS Box";
-            this.buRepeat.Click += new System.EventHandler(this.button1_Click);
+            this.buRepeat.Click += new System.EventHandler(this.buRepeat_Click);
             // 
             // panel4
             // 
@@ -674,12 +674,12 @@ namespace WinViCo
             lvFiles.Items.Clear();
         }
 
-        private void button1_Click(object sender, System.EventArgs e)
+        private void buRepeat_Click(object sender, System.EventArgs e)
         {
             ConverterWrapper.FfmpegDebug(Application.StartupPath, true);
         }
 
-        private void button1_Click_1(object sender, System.EventArgs e)
+        private void buOpenDosBox_Click(object sender, System.EventArgs e)
         {
             ConverterWrapper.OpenDosBox(Application.StartupPath, true);
         }
@@ -810,7 +810,7 @@ namespace WinViCo
         /// </summary>
         private void ProcTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            if (bIsConversionProcessReady2() == true)
+            if (bIsConversionProcessReady() == true)
             {
                 if (myCmdProcess.ExitCode != 0)
                 {
@@ -1220,7 +1220,7 @@ namespace WinViCo
             {
                 myCmdProcess.Kill();
             }
-            catch (Exception exc0)
+            catch (Exception exc)
             {
 
                 ; // no running process - no problem
@@ -1303,7 +1303,7 @@ namespace WinViCo
         /// Returns false when the process object is null or cannot be queried. The timer then keeps
         /// polling instead of throwing.
         /// </summary>
-        private bool bIsConversionProcessReady2()
+        private bool bIsConversionProcessReady()
         {
             try
             {
